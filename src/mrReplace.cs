@@ -482,9 +482,9 @@ namespace mrReplace
 								sbData.Append(MakeString(strLine));
 							else
 								sbData.Append(strLine);
-							// A line break is added only between lines, never after the last line
-							// read.
-							if (stRead.Peek() != -1)
+							// A line break is added between lines, and after the last line only
+							// when the file ends with one (tw holds the last character read).
+							if (stRead.Peek() != -1 || tw[0] == '\r' || tw[0] == '\n')
 								sbData.Append (strIndent);
                         }
 						stRead.Close();
@@ -537,10 +537,10 @@ namespace mrReplace
 							{
 								// копируем в спец. каталог
 								string strBackupFileName;
-								// The backup name is the backup directory string joined directly
-								// to the file name, followed by .backupN. Example: a.txt becomes
-								// a.txt.backup1, or a.txt.backup2 if backup1 already exists.
-								while (File.Exists (strBackupFileName = String.Format ("{0}.backup{1}", BackupDirectory + file.Name, iBackup.ToString())))
+								// The backup name is the file name in the backup directory,
+								// followed by .backupN. Example: a.txt becomes a.txt.backup1, or
+								// a.txt.backup2 if backup1 already exists.
+								while (File.Exists (strBackupFileName = String.Format ("{0}.backup{1}", Path.Combine (BackupDirectory, file.Name), iBackup.ToString())))
 									iBackup++;
 								// The copy is taken from the unchanged file on disk, before the
 								// write below.
@@ -597,12 +597,12 @@ namespace mrReplace
 		
 		public void Start ()
 		{
-			// The worker thread starts before ReplaceMode is set, and the setter posts the button
-			// caption change to the UI thread.
+			// ReplaceMode is set before the worker thread starts, so the worker finds it on. The
+			// setter posts the button caption change to the UI thread.
+			ReplaceMode = true;
 			CurrThread = new Thread (new ThreadStart (MakeReplace));
 			CurrThread.Name = ThreadName;
 			CurrThread.Start();
-			ReplaceMode = true;
 		}
 		
 		/// <summary>
