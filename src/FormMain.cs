@@ -21,6 +21,8 @@ namespace mrReplace
 		public TextBox DirectoryBox;
 		public TextBox MaskBox;
 		public TextBox BackupBox;
+		public TextBox LogPathBox;
+		public ComboBox LogSettingsBox;
 		public TextBox ReportBox;
 		public CheckBox SubfoldersCheck;
 		public CheckBox HiddenCheck;
@@ -47,6 +49,13 @@ namespace mrReplace
 			MaskBox = AddBox ("Mask:", 60, 110);
 			MaskBox.Text = "*.*";
 			BackupBox = AddBox ("Backup folder:", 88, 110);
+			LogPathBox = AddBox ("Log file:", 116, 220);
+			LogSettingsBox = new ComboBox ();
+			LogSettingsBox.DropDownStyle = ComboBoxStyle.DropDownList;
+			LogSettingsBox.SetBounds (110, 116, 100, 21);
+			foreach (LastLogSettings lSettings in Enum.GetValues (typeof (LastLogSettings)))
+				LogSettingsBox.Items.Add (lSettings);
+			LogSettingsBox.SelectedIndex = 0;
 
 			SubfoldersCheck = AddCheck ("Include subfolders", 10);
 			HiddenCheck = AddCheck ("Include hidden files", 150);
@@ -81,7 +90,7 @@ namespace mrReplace
 			ReportBox.ScrollBars = ScrollBars.Both;
 			ReportBox.SetBounds (10, 364, 590, 176);
 
-			Controls.AddRange (new Control[] {ItemsView, StartButton, ReportBox});
+			Controls.AddRange (new Control[] {LogSettingsBox, ItemsView, StartButton, ReportBox});
 
 			StartMenuItem = new ToolStripMenuItem ("&Start", Resources.GreenPlay, StartClick);
 			MainMenuStrip = new MenuStrip ();
@@ -118,8 +127,63 @@ namespace mrReplace
 		protected override void OnLoad (EventArgs e)
 		{
 			base.OnLoad (e);
-			if (AppArguments != null && AppArguments.Count > 0)
+			ATMrReplaceSettings Settings = new ATMrReplaceSettings ();
+			if (File.Exists (Settings.GetFileName ()))
+			{
+				using (StreamReader stRead = new StreamReader (Settings.GetFileName ()))
+					Settings = (ATMrReplaceSettings) new XmlSerializer (typeof (ATMrReplaceSettings)).Deserialize (stRead);
+				DirectoryBox.Text = Settings.Directory;
+				MaskBox.Text = Settings.Mask;
+				SubfoldersCheck.Checked = Settings.IncludeSubfolders;
+				HiddenCheck.Checked = Settings.IncludeHiddenFiles;
+				MacroCheck.Checked = Settings.EnableSpecialSymbols;
+				BackupCheck.Checked = Settings.EnableBackup;
+				BackupBox.Text = Settings.BackupPath;
+				LogSettingsBox.SelectedItem = Settings.LogSettings;
+				LogPathBox.Text = Settings.LogPath;
+				Array.Sort (Settings.ReplaceItems, delegate (ReplaceItem riA, ReplaceItem riB)
+				{
+					return riA.Index.CompareTo (riB.Index);
+				});
+				for (int i = 0; i < Settings.ReplaceItemsCount; i++)
+					ItemsView.Rows.Add (Settings.ReplaceItems[i].Active, Settings.ReplaceItems[i].From, Settings.ReplaceItems[i].To);
+			}
+			// папка из командной строки важнее сохранённой
+			if (AppArguments.Count > 0)
 				DirectoryBox.Text = AppArguments[0].ToString ();
+		}
+
+		protected override void OnFormClosed (FormClosedEventArgs e)
+		{
+			CloseLog ();
+			ATMrReplaceSettings Settings = new ATMrReplaceSettings ();
+			Settings.Version = Application.ProductVersion;
+			Settings.Directory = DirectoryBox.Text;
+			Settings.Mask = MaskBox.Text;
+			Settings.IncludeSubfolders = SubfoldersCheck.Checked;
+			Settings.IncludeHiddenFiles = HiddenCheck.Checked;
+			Settings.EnableSpecialSymbols = MacroCheck.Checked;
+			Settings.EnableBackup = BackupCheck.Checked;
+			Settings.BackupPath = BackupBox.Text;
+			Settings.LogSettings = (LastLogSettings) LogSettingsBox.SelectedItem;
+			Settings.LogPath = LogPathBox.Text;
+			// последняя строка - строка новой записи, не правило
+			Settings.ReplaceItemsCount = ItemsView.Rows.Count - 1;
+			Settings.ReplaceItems = new ReplaceItem[Settings.ReplaceItemsCount];
+			for (int i = 0; i < Settings.ReplaceItemsCount; i++)
+			{
+				DataGridViewCellCollection cells = ItemsView.Rows[i].Cells;
+				Settings.ReplaceItems[i] = new ReplaceItem (Convert.ToBoolean (cells[0].Value), Convert.ToString (cells[1].Value), Convert.ToString (cells[2].Value), i);
+			}
+			using (StreamWriter stWrite = new StreamWriter (Settings.GetFileName ()))
+				new XmlSerializer (typeof (ATMrReplaceSettings)).Serialize (stWrite, Settings);
+			base.OnFormClosed (e);
+		}
+
+		private void CloseLog ()
+		{
+			if (Replacer != null && Replacer.ReportStream != null)
+				Replacer.ReportStream.Close ();
 		}
 
 		// Start и Stop - одна кнопка и один пункт меню
@@ -130,6 +194,7 @@ namespace mrReplace
 				Replacer.Stop ();
 				return;
 			}
+			CloseLog ();
 			Replacer = new ReplaceThread (this);
 			Replacer.StatusProgressBar = StatusProgressBar;
 			Replacer.StatusLabel = StatusLabel;
@@ -143,6 +208,12 @@ namespace mrReplace
 			Replacer.EnableMacro = MacroCheck.Checked;
 			Replacer.EnableBackup = BackupCheck.Checked;
 			Replacer.BackupDirectory = BackupBox.Text;
+			LastLogSettings lSettings = (LastLogSettings) LogSettingsBox.SelectedItem;
+			if (lSettings != LastLogSettings.NoLog)
+			{
+				Replacer.ReportStream = new StreamWriter (LogPathBox.Text, lSettings == LastLogSettings.Append);
+				Replacer.ReportStream.AutoFlush = true;
+			}
 			Replacer.Start ();
 		}
 
@@ -156,6 +227,8 @@ namespace mrReplace
 			// Text is set, not appended: AppendText scrolls the box, and under Mono that can hang
 			// while BackupDialog opens on the worker thread.
 			ReportBox.Text += strLine + Environment.NewLine;
+			if (Replacer.ReportStream != null)
+				Replacer.ReportStream.WriteLine (strLine);
 		}
 
 		public void CheckBackup ()

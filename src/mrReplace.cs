@@ -637,6 +637,7 @@ namespace mrReplace
 		
 		public ATMrReplaceSettings ()
 		{
+			FileName = Path.Combine (Application.StartupPath, "mrReplace.xml");
 		}
 		
 		public string GetFileName ()

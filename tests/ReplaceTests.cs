@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -14,15 +15,18 @@ namespace mrReplace.Tests
 	public class ReplaceTests : IDisposable
 	{
 		private string strDir = Path.Combine (Path.GetTempPath (), "mrReplaceTests", Guid.NewGuid ().ToString ());
+		private string strSettings = new ATMrReplaceSettings ().GetFileName ();
 		private BackupDialog BDlg;
 
 		public ReplaceTests ()
 		{
 			Directory.CreateDirectory (strDir);
+			File.Delete (strSettings);
 		}
 
 		public void Dispose ()
 		{
+			File.Delete (strSettings);
 			Directory.Delete (strDir, true);
 		}
 
@@ -201,6 +205,48 @@ namespace mrReplace.Tests
 			Assert.Equal (2, ReplaceThread.NumeredReplace (sb, "ab", "c"));
 			Assert.Equal ("c c", sb.ToString ());
 			Assert.Equal (0, ReplaceThread.NumeredReplace (sb, "c", "c"));
+		}
+
+		[Fact]
+		public void SettingsComeBackAfterARestart ()
+		{
+			FormMain form = Open (true, "a", "b", false, "c", "d");
+			form.MaskBox.Text = "*.md";
+			form.SubfoldersCheck.Checked = form.HiddenCheck.Checked = form.MacroCheck.Checked = form.BackupCheck.Checked = true;
+			form.BackupBox.Text = "bk";
+			form.LogSettingsBox.SelectedItem = LastLogSettings.Append;
+			form.LogPathBox.Text = "run.log";
+			form.Close ();
+			form = new FormMain ();
+			form.AppArguments = new ArrayList ();
+			form.Show ();
+			Assert.Equal (new object[] {strDir, "*.md", true, true, true, true, "bk", LastLogSettings.Append, "run.log"},
+				new object[] {form.DirectoryBox.Text, form.MaskBox.Text, form.SubfoldersCheck.Checked, form.HiddenCheck.Checked, form.MacroCheck.Checked,
+					form.BackupCheck.Checked, form.BackupBox.Text, form.LogSettingsBox.SelectedItem, form.LogPathBox.Text});
+			ArrayList aCells = new ArrayList ();
+			for (int i = 0; i < form.ItemsView.Rows.Count - 1; i++)
+				foreach (DataGridViewCell cell in form.ItemsView.Rows[i].Cells)
+					aCells.Add (cell.Value);
+			Assert.Equal (new object[] {true, "a", "b", false, "c", "d"}, aCells.ToArray ());
+			form.Close ();
+		}
+
+		[Fact]
+		public void LogFileIsAppendedOrRewritten ()
+		{
+			Put ("a.txt", "a\n");
+			string strLog = Path.Combine (strDir, "run.log");
+			FormMain form = Open (true, "a", "b");
+			form.MaskBox.Text = "*.txt";
+			form.LogPathBox.Text = strLog;
+			form.LogSettingsBox.SelectedItem = LastLogSettings.Append;
+			Run (form);
+			Run (form);
+			Assert.Equal (2, Regex.Matches (File.ReadAllText (strLog), "Replace is completed").Count);
+			form.LogSettingsBox.SelectedItem = LastLogSettings.Rewrite;
+			Run (form);
+			form.Close ();
+			Assert.Equal (1, Regex.Matches (File.ReadAllText (strLog), "Replace is completed. 0 files from 1").Count);
 		}
 	}
 }
