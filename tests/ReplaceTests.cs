@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -66,7 +65,7 @@ namespace mrReplace.Tests
 				}
 			}
 			Application.DoEvents ();
-			Assert.True (bDone ());
+			Assert.True (bDone () && form.StartButton.Text == "&Start");
 		}
 
 		private void Run (FormMain form)
