@@ -224,9 +224,7 @@ namespace mrReplace
 				strLine = String.Format ("Error ({0}): {1}", rCode, strMessage);
 			if (rDateTime == ReportDateTime.OnlyTime)
 				strLine = DateTime.Now.ToString ("HH:mm:ss") + " " + strLine;
-			// Text is set, not appended: AppendText scrolls the box, and under Mono that can hang
-			// while BackupDialog opens on the worker thread.
-			ReportBox.Text += strLine + Environment.NewLine;
+			ReportBox.AppendText (strLine + Environment.NewLine);
 			if (Replacer.ReportStream != null)
 				Replacer.ReportStream.WriteLine (strLine);
 		}

@@ -318,10 +318,7 @@ namespace mrReplace
 		private void MakeReplace ()
 		{
 			// Runs on the worker thread. Every UI update goes through the BeginInvoke wrappers
-			// above.
-			DirectoryInfo dirInfo = new DirectoryInfo(SearchDirectory);
-			Report (ReportType.Work, String.Format ("Starting to change in '{0}' directory", dirInfo.FullName));
-
+			// above, and the backup dialog is shown on the UI thread.
 			ArrayList aFiles = new ArrayList();
 			BackupDialog BDlg = null;
 			
@@ -336,6 +333,9 @@ namespace mrReplace
 
 			try
 			{
+				DirectoryInfo dirInfo = new DirectoryInfo(SearchDirectory);
+				Report (ReportType.Work, String.Format ("Starting to change in '{0}' directory", dirInfo.FullName));
+
 				if (EnableBackup)
 				{
 					// Если директории для бэкапа не существует - создадим её
@@ -572,7 +572,8 @@ namespace mrReplace
 					catch
 					{
 						// Any failure reading, backing up or writing this file is reported and the
-						// run moves on to the next file.
+						// run moves on to the next file, which is counted on its own.
+						bLockedFile = false;
 						Report (ReportType.Error, ReportCode.UnknownFile, "Unknown Error. Unable to open the file '" + file.FullName + "'.", ReportDateTime.OnlyTime);
 					}
                 }
@@ -582,13 +583,17 @@ namespace mrReplace
 					// The backup dialog is shown only when backups are on and at least one file
 					// changed.
 					BDlg.ChangedFilesPath = SearchDirectory;
-					BDlg.ShowDialog();
+					OwnerForm.Invoke (new MethodInvoker (delegate { BDlg.ShowDialog (OwnerForm); }));
 				}
 				Report (ReportType.Work, String.Format ("Replace is completed. {0} files from {1} have changed. Total {2} changes.", iReplacedFiles.ToString(), aFiles.Count.ToString(), iReplaced.ToString()), ReportDateTime.OnlyTime);
 			}
 			catch (DirectoryNotFoundException dnf)
 			{
 				Report (ReportType.Error, ReportCode.DirectoryNotFound, dnf.Message, ReportDateTime.OnlyTime);
+			}
+			catch (Exception eEx)
+			{
+				Report (ReportType.Error, eEx.Message, ReportDateTime.OnlyTime);
 			}
 			
 			StatusLabelWrite ("Finished");

@@ -48,12 +48,13 @@ namespace mrReplace.Tests
 		}
 
 		// pumps the message loop until bDone and the window is ready again; closes the backup dialog
+		// from a timer, as it runs in its own message loop
 		private void Pump (FormMain form, Func<bool> bDone)
 		{
-			for (int i = 0; i < 2000 && !(bDone () && form.StartButton.Text == "&Start"); i++)
+			System.Windows.Forms.Timer tClose = new System.Windows.Forms.Timer ();
+			tClose.Interval = 50;
+			tClose.Tick += delegate
 			{
-				Application.DoEvents ();
-				Thread.Sleep (10);
 				for (int j = 0; j < Application.OpenForms.Count; j++)
 				{
 					BackupDialog bdShown = Application.OpenForms[j] as BackupDialog;
@@ -63,7 +64,14 @@ namespace mrReplace.Tests
 						BDlg.BeginInvoke (new MethodInvoker (BDlg.Close));
 					}
 				}
+			};
+			tClose.Start ();
+			for (int i = 0; i < 2000 && !(bDone () && form.StartButton.Text == "&Start"); i++)
+			{
+				Application.DoEvents ();
+				Thread.Sleep (10);
 			}
+			tClose.Dispose ();
 			Application.DoEvents ();
 			Assert.True (bDone () && form.StartButton.Text == "&Start");
 		}
@@ -158,6 +166,16 @@ namespace mrReplace.Tests
 			Assert.Contains ("Backup directory '" + strBackup + "' holds ", form.ReportBox.Text);
 			Assert.Equal (new object[] {Path.Combine (strBackup, "a.txt.backup2")}, new ArrayList (BDlg.FilesList.Items).ToArray ());
 			Assert.Equal (strDir, BDlg.PathLink.Text);
+			Assert.Same (form, BDlg.Owner);
+			// a copy that can't be made (name too long) leaves the next file as it was
+			string strLong = Path.Combine (strDir, "long");
+			Directory.CreateDirectory (Path.Combine (strLong, "sub"));
+			Put (Path.Combine ("long", new string ('a', 250) + ".txt"), "a\n");
+			string strB = Put (Path.Combine ("long", "sub", "b.txt"), "b\n");
+			form.DirectoryBox.Text = strLong;
+			form.SubfoldersCheck.Checked = true;
+			Run (form);
+			Assert.Equal (Encoding.ASCII.GetBytes ("b\n"), File.ReadAllBytes (strB));
 			form.Close ();
 		}
 
@@ -172,6 +190,9 @@ namespace mrReplace.Tests
 			form.BackupCheck.Checked = true;
 			form.StartButton.PerformClick ();
 			Pump (form, () => form.ReportBox.Text.Contains ("Error (Null)"));
+			form.DirectoryBox.Text = "";
+			Run (form);
+			Assert.Equal (2, Regex.Matches (form.ReportBox.Text, @"Error \(Null\)").Count);
 			form.Close ();
 		}
 
