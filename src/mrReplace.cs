@@ -429,7 +429,7 @@ namespace mrReplace
 					
 					try
 					{
-						StreamReader stRead = new StreamReader (file.FullName, System.Text.Encoding.Default);
+						StreamReader stRead = new StreamReader (file.FullName, Encoding.Default);
 						// определение стиля отступа
 						char[] tw = new char[1];
 						IndentType iIndType = IndentType.NoIndents;
@@ -452,7 +452,7 @@ namespace mrReplace
 						stRead.Close();
 						
 						
-						stRead = new StreamReader (file.FullName, System.Text.Encoding.Default);
+						stRead = new StreamReader (file.FullName, Encoding.Default);
 						StringBuilder sbData = new StringBuilder();
 						string strLine;
 						string strIndent;
@@ -562,7 +562,7 @@ namespace mrReplace
 							}
 
 							// Рез.копию сделали, замену поставили, теперь записываем всё обратно
-							StreamWriter stWrite = new StreamWriter (file.FullName, false, System.Text.Encoding.Default);
+							StreamWriter stWrite = new StreamWriter (file.FullName, false, Encoding.Default);
 							stWrite.Write (sbData.ToString());
 							stWrite.Close();
 							// Reset so the next file is counted on its own.
@@ -677,7 +677,7 @@ namespace mrReplace
 		public static void OpenURL (string strURL)
 		{
 			// Starting a URL as FileName with the "open" verb lets the shell choose the handler.
-			Process p = new System.Diagnostics.Process();
+			Process p = new Process();
 			p.StartInfo.FileName = strURL;
 			p.StartInfo.Verb = "open";
 			p.Start();
