@@ -113,14 +113,14 @@ namespace mrReplace
 				{
 					if (!(iPos > 0 && In[iPos-1] == '\\'))
 					{
-						strOut += String.Format ("{0}{1}", In.ToString().Substring(0, In.ToString().IndexOf(strFrom)), strTo);
+						strOut += String.Format ("{0}{1}", In.ToString().Substring(0, iPos), strTo);
 						In.Remove(0, iPos + strFrom.Length);
 						iReplaced++;
 					}
 					else
 					{
 						strOut += In.ToString().Substring(0, iPos + strFrom.Length);
-						In = In.Remove(0, iPos + strFrom.Length);
+						In.Remove(0, iPos + strFrom.Length);
 					}
 				}
 				else
@@ -149,7 +149,7 @@ namespace mrReplace
 				iPos = In.ToString().IndexOf(strFrom);
 				if (iPos > -1)
 				{
-					strOut += String.Format ("{0}{1}", In.ToString().Substring(0, In.ToString().IndexOf(strFrom)), strTo);
+					strOut += String.Format ("{0}{1}", In.ToString().Substring(0, iPos), strTo);
 					In.Remove(0, iPos + strFrom.Length);
 					iReplaced++;
 				}
