@@ -38,7 +38,7 @@ namespace mrReplace
 		private delegate void CheckBackupDelegate ();
 		private delegate void WriteToStatusLabelDelegate (string strMessage);
 		private delegate void CallStatusBarStartDelegate (int MaxValue);
-		private delegate void CallStatusBarIncDelegate (int MaxValue);
+		private delegate void CallStatusBarIncDelegate (int Num);
 		private delegate void CallSetStartBtnTextDelegate (string strText);
 		
 		private ReaderWriterLock CurrLock = new ReaderWriterLock();
