@@ -442,11 +442,11 @@ namespace mrReplace
 								if (tw[0] == '\n')
 									iIndType = IndentType.Windows;
 								else
-									iIndType = IndentType.Unix;
+									iIndType = IndentType.Mac;
 							}
 							else if (tw[0] == '\n')
 							{
-								iIndType = IndentType.Mac;
+								iIndType = IndentType.Unix;
 							}
 						}
 						stRead.Close();
@@ -464,10 +464,10 @@ namespace mrReplace
 							// macros off, the constant's value is inserted directly.
 							strIndent = EnableMacro ? @"\r\n" : ConstMacro.GetValues(@"\r\n")[0];
 							break;
-						case IndentType.Unix:
+						case IndentType.Mac:
 							strIndent = EnableMacro ? @"\r" : ConstMacro.GetValues(@"\r")[0];
 							break;
-						case IndentType.Mac:
+						case IndentType.Unix:
 							strIndent = EnableMacro ? @"\n" : ConstMacro.GetValues(@"\n")[0];
 							break;
 						// Default для Windows-файлов. Также должен работать и для не понятных файлов.
